@@ -843,10 +843,8 @@ namespace ALVORIA
 					SplashScreen.lblLoadStatus.Text = "Loading process " + MyProc.ProcessName;
 					SplashScreen.lblLoadStatus.Refresh();
 
-					// TotalHours counts the whole duration, not just the hour part, and one is
-					// subtracted before clamping at zero. For 2 h 30 min of CPU time this shows
-					// "1:30:00", and anything under one hour shows "0" hours.
-					CpuTime = String.Format("{0}:{1}:{2}", Math.Max(MyProc.TotalProcessorTime.TotalHours - 1, 0).ToString("##0"), MyProc.TotalProcessorTime.Minutes.ToString("00"), MyProc.TotalProcessorTime.Seconds.ToString("00"));
+					// The hours are the whole hours of the CPU time, so 2 h 30 min shows "2:30:00".
+					CpuTime = String.Format("{0}:{1}:{2}", Math.Floor(MyProc.TotalProcessorTime.TotalHours).ToString("##0"), MyProc.TotalProcessorTime.Minutes.ToString("00"), MyProc.TotalProcessorTime.Seconds.ToString("00"));
 					MemoryUsage = MyProc.WorkingSet / 1024;
 					PeakMemory = MyProc.PeakWorkingSet / 1024;
 					try
@@ -869,6 +867,7 @@ namespace ALVORIA
 					}
 					ProcessInfo = new string[7] {MyProc.ProcessName.ToString(), ProcPath, Priority, MyProc.Threads.Count.ToString(), CpuTime, MemoryUsage + " K", PeakMemory + " K"};
 					ListViewItem ProcItem = new ListViewItem(ProcessInfo);
+					ProcItem.Tag = MyProc;
 					lstProcesses.Items.Add(ProcItem);
 					ShownProcs.Add(MyProc);
 					i += 1;
@@ -891,7 +890,6 @@ namespace ALVORIA
 		private void RefreshProc()
 		{
 			ProcList = Process.GetProcesses();
-			ArrayList ShownProcs = new ArrayList();
 			//Get progressbar step
 			ProcStep = ProcList.Length / 7;
 			statMain.Text = "Loading process list...";
@@ -908,7 +906,7 @@ namespace ALVORIA
 					statMain.Text = "Loading process " + MyProc.ProcessName;
 					// This uses the same hours formula as LoadProc, so both lists show CPU time
 					// alike; change the two together.
-					CpuTime = String.Format("{0}:{1}:{2}", Math.Max(MyProc.TotalProcessorTime.TotalHours - 1, 0).ToString("##0"), MyProc.TotalProcessorTime.Minutes.ToString("00"), MyProc.TotalProcessorTime.Seconds.ToString("00"));
+					CpuTime = String.Format("{0}:{1}:{2}", Math.Floor(MyProc.TotalProcessorTime.TotalHours).ToString("##0"), MyProc.TotalProcessorTime.Minutes.ToString("00"), MyProc.TotalProcessorTime.Seconds.ToString("00"));
 					MemoryUsage = MyProc.WorkingSet / 1024;
 					PeakMemory = MyProc.PeakWorkingSet / 1024;
 					try
@@ -939,8 +937,8 @@ namespace ALVORIA
 					}
 					ProcessInfo = new string[7] {MyProc.ProcessName.ToString() + MainWindowTitle, ProcPath, Priority, MyProc.Threads.Count.ToString(), CpuTime, MemoryUsage + " K", PeakMemory + " K"};
 					ListViewItem ProcItem = new ListViewItem(ProcessInfo);
+					ProcItem.Tag = MyProc;
 					lstProcesses.Items.Add(ProcItem);
-					ShownProcs.Add(MyProc);
 					i += 1;
 					if ((i % ProcStep) == 0)
 					{
@@ -948,10 +946,11 @@ namespace ALVORIA
 					}
 				}
 			}
-			// This restores the rule that ProcList[n] is the process behind row n, which
-			// CloseProc, ChangePrior and the info panel depend on.
-			ProcList = (Process[])ShownProcs.ToArray(typeof(Process));
 			lstProcesses.EndUpdate();
+			// This restores the rule that ProcList[n] is the process behind row n, which
+			// CloseProc, ChangePrior and the info panel depend on, in the order of the column
+			// last clicked.
+			SortProcList();
 			lstProcesses.ResumeLayout();
 			statMain.Text = "Done";
 			lstProcesses.Refresh();
@@ -1023,6 +1022,7 @@ namespace ALVORIA
 
 		private void mnuExit_Click(object sender, System.EventArgs e)
 		{
+			EndSessionPending = true;
 			Application.Exit();
 		}
 
@@ -1153,6 +1153,22 @@ namespace ALVORIA
 		
 		private void lstProcesses_ColumnClick(object sender, System.Windows.Forms.ColumnClickEventArgs e)
 		{
+			lstProcesses.ListViewItemSorter = new ListViewItemComparer(e.Column);
+			SortProcList();
+		}
+
+		/// <summary>
+		/// Sorts the rows by the column last clicked, if any, and puts ProcList in the same order
+		/// from each row's process, so ProcList[n] stays the process behind row n.
+		/// </summary>
+		private void SortProcList()
+		{
+			lstProcesses.Sort();
+			ProcList = new Process[lstProcesses.Items.Count];
+			foreach (ListViewItem Item in lstProcesses.Items)
+			{
+				ProcList[Item.Index] = (Process)Item.Tag;
+			}
 		}
 
 		private void lstProcesses_SelectedIndexChanged(object sender, System.EventArgs e)
@@ -1189,11 +1205,11 @@ namespace ALVORIA
 					if (nType == XmlNodeType.Element && MyXmlReader.Name == "Name")
 					{
 						PName = MyXmlReader.ReadInnerXml();
-						// The process name is used as a regular expression and matched anywhere
-						// inside the database name. A name like "svc" therefore matches any entry
-						// containing it, and every matching element overwrites the panel, so the
-						// last match in the file wins.
-						Match match = Regex.Match(PName, ProcList[lstProcesses.SelectedItems[0].Index].ProcessName);
+						// The process name is matched as plain text anywhere inside the database
+						// name. A name like "svc" therefore matches any entry containing it, and
+						// every matching element overwrites the panel, so the last match in the
+						// file wins.
+						Match match = Regex.Match(PName, Regex.Escape(ProcList[lstProcesses.SelectedItems[0].Index].ProcessName));
 						if (match.Success)
 						{
 							ProcDocumented = true;
@@ -1333,7 +1349,7 @@ namespace ALVORIA
 		private void lnkMInfo_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
 		{
 			//Open default webbrowser
-			if (ProcessUrl == "")
+			if (ProcessUrl == null || ProcessUrl == "")
 			{
 				ProcessUrl = "http://www.process-library.example";
 			}
@@ -1406,8 +1422,8 @@ namespace ALVORIA
 		}
 		
 		/// <summary>
-		/// This comparer compares a column as plain strings, so numeric columns such as memory sort
-		/// by text: "900 K" comes after "1200 K".
+		/// This comparer compares a column as numbers where both cells are numbers (the " K" unit
+		/// aside), so "900 K" comes before "1200 K", and as plain strings otherwise.
 		/// </summary>
 		private class ListViewItemComparer : IComparer
 		{
@@ -1425,13 +1441,26 @@ namespace ALVORIA
     
 			public int Compare(object x, object y)
 			{
-				return string.Compare(((ListViewItem)x).SubItems[col].Text, ((ListViewItem)y).SubItems[col].Text);
+				string TextX = ((ListViewItem)x).SubItems[col].Text;
+				string TextY = ((ListViewItem)y).SubItems[col].Text;
+				long NumberX, NumberY;
+				if (long.TryParse(TrimUnit(TextX), out NumberX) && long.TryParse(TrimUnit(TextY), out NumberY))
+				{
+					return NumberX.CompareTo(NumberY);
+				}
+				return string.Compare(TextX, TextY);
+			}
+
+			private static string TrimUnit(string Text)
+			{
+				return Text.EndsWith(" K") ? Text.Substring(0, Text.Length - 2) : Text;
 			}
 		}
 
 		/// <summary>
 		/// Closing the window only hides it to the tray, except while Windows is ending the
-		/// session. A cancel then would block logoff or shutdown.
+		/// session or Exit was chosen, which set EndSessionPending. A cancel then would block
+		/// logoff, shutdown or the exit.
 		/// </summary>
 		protected override void OnClosing(CancelEventArgs e)
 		{
@@ -1472,6 +1501,7 @@ namespace ALVORIA
 
 		private void mnuTrayExit_Click(object sender, System.EventArgs e)
 		{
+			EndSessionPending = true;
 			Application.Exit();
 		}
 

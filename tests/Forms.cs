@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -43,9 +44,21 @@ namespace ALVORIA.Tests
 			return null;
 		}
 
-		public static Process Sleep()
+		/// <summary>Starts a copy of sleep under the given name, in a folder of its own.</summary>
+		public static Process Sleep(string name)
 		{
-			return Process.Start(new ProcessStartInfo("sleep", "60") { UseShellExecute = false });
+			string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(dir);
+			string copy = Path.Combine(dir, name);
+			File.Copy("/bin/sleep", copy);
+			return Process.Start(new ProcessStartInfo(copy, "60") { UseShellExecute = false });
+		}
+
+		public static void End(Process proc)
+		{
+			if (!proc.HasExited) proc.Kill();
+			proc.WaitForExit();
+			Directory.Delete(Path.GetDirectoryName(proc.StartInfo.FileName), true);
 		}
 	}
 }
