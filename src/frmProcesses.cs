@@ -966,11 +966,14 @@ namespace ALVORIA
 					LastSelectedIndex = Item.Index;
 					// CloseMainWindow asks politely first; Kill runs only if the process has not
 					// exited by the time HasExited is checked, which is immediately with no wait.
+					// A killed process is given up to a second to go, so the refresh below
+					// neither lists it nor reads it while it ends.
 					ProcList[Item.Index].CloseMainWindow();
 					//If process still isn't closed, kill it
 					if (ProcList[Item.Index].HasExited == false)
 					{
 						ProcList[Item.Index].Kill();
+						ProcList[Item.Index].WaitForExit(1000);
 					}
 					if (ProcList[Item.Index].HasExited == true)
 					{

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using Xunit;
 
 namespace ALVORIA.Tests
@@ -11,19 +12,17 @@ namespace ALVORIA.Tests
 		[Fact]
 		public void LoadListsRunningProcessesAndSaysReady()
 		{
-			Process sleep = Forms.Sleep("sleep");
+			Process proc = Forms.Sleep("load-test");
 			frmProcesses main = Forms.Main();
 			try
 			{
-				ListViewItem row = Forms.Row(main, sleep);
-				Assert.NotNull(row);
-				Assert.Equal(sleep.ProcessName, row.Text);
+				Assert.Equal("load-test", Forms.Row(main, "load-test").Text);
 				Assert.Equal("Ready", Forms.Get<StatusBar>(main, "statMain").Text);
 			}
 			finally
 			{
 				main.Dispose();
-				Forms.End(sleep);
+				Forms.End(proc);
 			}
 		}
 
@@ -46,18 +45,39 @@ namespace ALVORIA.Tests
 		}
 
 		[Fact]
-		public void SelectingAProcessWithRegexCharactersInItsNameShowsItsDetails()
+		public void SelectingAProcessWithRegexCharactersInItsNameShowsItsFileDetails()
 		{
 			Process proc = Forms.Sleep("notepad++");
 			frmProcesses main = Forms.Main();
 			try
 			{
-				ListViewItem row = Forms.Row(main, proc);
-				Assert.Equal("notepad++", row.Text);
-				row.Selected = true;
-				Application.DoEvents();
-				Assert.StartsWith("File Type: File", Forms.Get<Label>(main, "lblDesc").Text);
+				Forms.Select(main, "notepad++");
+				Assert.StartsWith("File Type: File\r\nFile Size: ", Forms.Get<Label>(main, "lblDesc").Text);
 				Assert.Equal("Start time: " + proc.StartTime, Forms.Get<Label>(main, "lblStartTime").Text);
+			}
+			finally
+			{
+				main.Dispose();
+				Forms.End(proc);
+			}
+		}
+
+		[Fact]
+		public void SelectingADocumentedProcessShowsItsDatabaseEntry()
+		{
+			Process proc = Forms.Sleep("msblast.exe");
+			frmProcesses main = Forms.Main();
+			try
+			{
+				Forms.Select(main, "msblast");
+				Assert.StartsWith("The Blaster worm", Forms.Get<Label>(main, "lblDesc").Text);
+				Assert.Equal("Unknown", Forms.Get<LinkLabel>(main, "lnkAuthor").Text);
+				Assert.False(Forms.Checked(Forms.Get<PictureBox>(main, "picSystem")));
+				Assert.True(Forms.Checked(Forms.Get<PictureBox>(main, "picNetwork")));
+				Assert.True(Forms.Checked(Forms.Get<PictureBox>(main, "picInternet")));
+				Assert.True(Forms.Checked(Forms.Get<PictureBox>(main, "picThreat")));
+				Assert.Equal(System.Drawing.Color.Red, Forms.Row(main, "msblast").ForeColor);
+				Assert.Matches("^State: (Responsive|Not responding)$", Forms.Get<Label>(main, "lblState").Text);
 			}
 			finally
 			{
@@ -103,6 +123,160 @@ namespace ALVORIA.Tests
 				Assert.StartsWith(proc.ProcessName, list.Items[n].Text);
 				Assert.Equal(proc.StartInfo.FileName, list.Items[n].SubItems[1].Text);
 			}
+		}
+
+		[Fact]
+		public void ToolbarRefreshShowsNewProcessesAndDropsEndedOnes()
+		{
+			Process ended = Forms.Sleep("refresh-ended");
+			frmProcesses main = Forms.Main();
+			Process started = Forms.Sleep("refresh-started");
+			try
+			{
+				Assert.Null(Forms.Row(main, "refresh-started"));
+				Forms.End(ended);
+				ToolBar toolbar = Forms.Get<ToolBar>(main, "tlbStandard");
+				Forms.Call(main, "tlbStandard_ButtonClick", toolbar, new ToolBarButtonClickEventArgs(toolbar.Buttons[1]));
+				Assert.NotNull(Forms.Row(main, "refresh-started"));
+				Assert.Null(Forms.Row(main, "refresh-ended"));
+				Assert.Equal("Done", Forms.Get<StatusBar>(main, "statMain").Text);
+			}
+			finally
+			{
+				main.Dispose();
+				Forms.End(started);
+			}
+		}
+
+		[Fact]
+		public void DeleteKeyEndsTheSelectedProcessAndSelectsTheRowAbove()
+		{
+			Process proc = Forms.Sleep("end-test");
+			frmProcesses main = Forms.Main();
+			try
+			{
+				ListView list = Forms.Get<ListView>(main, "lstProcesses");
+				int index = Forms.Row(main, "end-test").Index;
+				Forms.Select(main, "end-test");
+				Forms.Call(main, "lstProcesses_KeyDown", list, new KeyEventArgs(Keys.Delete));
+				Assert.True(proc.WaitForExit(5000));
+				Assert.Equal("Done", Forms.Get<StatusBar>(main, "statMain").Text);
+				Assert.Equal(Math.Max(index - 1, 0), list.SelectedIndices[0]);
+			}
+			finally
+			{
+				main.Dispose();
+				Forms.End(proc);
+			}
+		}
+
+		[Fact]
+		public void SetPriorityChecksTheItemAndChangesTheSelectedProcess()
+		{
+			Process proc = Forms.Sleep("priority-test");
+			frmProcesses main = Forms.Main();
+			try
+			{
+				Forms.Select(main, "priority-test");
+				Forms.Call(main, "mnuBelow_Click");
+				MenuItem below = Forms.Get<MenuItem>(main, "mnuBelow");
+				foreach (MenuItem item in Forms.Get<MenuItem>(main, "mnuPriority").MenuItems)
+					Assert.Equal(item == below, item.Checked);
+				proc.Refresh();
+				Assert.Equal(ProcessPriorityClass.BelowNormal, proc.PriorityClass);
+
+				Forms.Row(main, "priority-test").Selected = false;
+				using (MessageBoxes boxes = new MessageBoxes())
+				{
+					Forms.Call(main, "mnuIdle_Click");
+					Assert.Equal(new[] { "Priority not changed" }, boxes.Captions);
+				}
+				proc.Refresh();
+				Assert.Equal(ProcessPriorityClass.BelowNormal, proc.PriorityClass);
+			}
+			finally
+			{
+				main.Dispose();
+				Forms.End(proc);
+			}
+		}
+
+		[Fact]
+		public void TrayAndHotkeyHideAndShowTheWindow()
+		{
+			frmProcesses main = Forms.Main();
+			try
+			{
+				Forms.Call(main, "mnuTray_Click");
+				Assert.False(main.Visible);
+				Forms.Call(main, "mnuShow_Click");
+				AssertShown(main);
+
+				Forms.Call(main, "mnuTray_Click");
+				Forms.Call(main, "icoMain_DoubleClick");
+				AssertShown(main);
+
+				Forms.Call(main, "mnuTray_Click");
+				Forms.Call(main, "mnuPedia_Click");
+				Form pedia = Forms.Get<Form>(main, "frmPedia");
+				Process.Start("xdotool", "windowfocus --sync " + pedia.Handle.ToInt64()).WaitForExit();
+				Process.Start("xdotool", "key alt+F5").WaitForExit();
+				AssertShown(main);
+				pedia.Dispose();
+
+				main.WindowState = FormWindowState.Minimized;
+				Assert.True(Forms.Until(() => !main.Visible));
+			}
+			finally
+			{
+				main.Dispose();
+			}
+		}
+
+		static void AssertShown(frmProcesses main)
+		{
+			Assert.True(Forms.Until(() => main.Visible && main.WindowState == FormWindowState.Normal));
+		}
+
+		[Fact]
+		public void RunAtStartupStoresTheChoiceAndWritesOrRemovesTheShortcut()
+		{
+			string profile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			string startup = Path.Combine(profile, "Start Menu/Programs/Startup");
+			Directory.CreateDirectory(startup);
+			string shortcut = Path.Combine(startup, "DalveNix Task Manager.lnk");
+			string oldProfile = Environment.GetEnvironmentVariable("USERPROFILE");
+			Environment.SetEnvironmentVariable("USERPROFILE", profile);
+			frmProcesses main = Forms.Main();
+			try
+			{
+				Forms.Call(main, "mnuStartup_Click");
+				Assert.True(Forms.Get<MenuItem>(main, "mnuStartup").Checked);
+				Assert.Equal(1, Registry.CurrentUser.OpenSubKey("SOFTWARE\\DalveNix").GetValue("Startup"));
+				Assert.True(File.Exists(shortcut));
+				Assert.True(LoadedCheck());
+
+				Forms.Call(main, "mnuStartup_Click");
+				Assert.False(Forms.Get<MenuItem>(main, "mnuStartup").Checked);
+				Assert.Equal(0, Registry.CurrentUser.OpenSubKey("SOFTWARE\\DalveNix").GetValue("Startup"));
+				Assert.False(File.Exists(shortcut));
+				Assert.False(LoadedCheck());
+			}
+			finally
+			{
+				main.Dispose();
+				Registry.CurrentUser.DeleteSubKeyTree("SOFTWARE\\DalveNix", false);
+				Environment.SetEnvironmentVariable("USERPROFILE", oldProfile);
+				Directory.Delete(profile, true);
+			}
+		}
+
+		static bool LoadedCheck()
+		{
+			frmProcesses main = Forms.Main();
+			bool check = Forms.Get<MenuItem>(main, "mnuStartup").Checked;
+			main.Dispose();
+			return check;
 		}
 	}
 }
