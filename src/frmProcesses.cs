@@ -900,50 +900,57 @@ namespace ALVORIA
 
 			foreach (Process MyProc in ProcList)
 			{
-				//If process is cool, display it
-				if (MyProc.ProcessName != "System" & MyProc.ProcessName != "Idle")
+				// A process that ends while it is read, such as one just killed, is left out.
+				try
 				{
-					statMain.Text = "Loading process " + MyProc.ProcessName;
-					// This uses the same hours formula as LoadProc, so both lists show CPU time
-					// alike; change the two together.
-					CpuTime = String.Format("{0}:{1}:{2}", Math.Floor(MyProc.TotalProcessorTime.TotalHours).ToString("##0"), MyProc.TotalProcessorTime.Minutes.ToString("00"), MyProc.TotalProcessorTime.Seconds.ToString("00"));
-					MemoryUsage = MyProc.WorkingSet / 1024;
-					PeakMemory = MyProc.PeakWorkingSet / 1024;
-					try
+					//If process is cool, display it
+					if (MyProc.ProcessName != "System" & MyProc.ProcessName != "Idle")
 					{
-						Priority = MyProc.PriorityClass.ToString();
+						statMain.Text = "Loading process " + MyProc.ProcessName;
+						// This uses the same hours formula as LoadProc, so both lists show CPU time
+						// alike; change the two together.
+						CpuTime = String.Format("{0}:{1}:{2}", Math.Floor(MyProc.TotalProcessorTime.TotalHours).ToString("##0"), MyProc.TotalProcessorTime.Minutes.ToString("00"), MyProc.TotalProcessorTime.Seconds.ToString("00"));
+						MemoryUsage = MyProc.WorkingSet / 1024;
+						PeakMemory = MyProc.PeakWorkingSet / 1024;
+						try
+						{
+							Priority = MyProc.PriorityClass.ToString();
+						}
+						catch
+						{
+							Priority = "Unknown";
+						}
+						try
+						{
+							ProcPath = Process.GetProcessById(MyProc.Id).MainModule.FileName;
+						}
+						catch
+						{
+							ProcPath = "Unknown";
+						}
+						// The window title is added only when refreshing, so names after the first
+						// load carry it and initial ones do not.
+						if (MyProc.MainWindowTitle != "")
+						{
+							MainWindowTitle = " (" + MyProc.MainWindowTitle + ")";
+						}
+						else
+						{
+							MainWindowTitle = "";
+						}
+						ProcessInfo = new string[7] {MyProc.ProcessName.ToString() + MainWindowTitle, ProcPath, Priority, MyProc.Threads.Count.ToString(), CpuTime, MemoryUsage + " K", PeakMemory + " K"};
+						ListViewItem ProcItem = new ListViewItem(ProcessInfo);
+						ProcItem.Tag = MyProc;
+						lstProcesses.Items.Add(ProcItem);
+						i += 1;
+						if ((i % ProcStep) == 0)
+						{
+							SplashScreen.prgLoad.PerformStep();
+						}
 					}
-					catch
-					{
-						Priority = "Unknown";
-					}
-					try
-					{
-						ProcPath = Process.GetProcessById(MyProc.Id).MainModule.FileName;
-					}
-					catch
-					{
-						ProcPath = "Unknown";
-					}
-					// The window title is added only when refreshing, so names after the first
-					// load carry it and initial ones do not.
-					if (MyProc.MainWindowTitle != "")
-					{
-						MainWindowTitle = " (" + MyProc.MainWindowTitle + ")";
-					}
-					else
-					{
-						MainWindowTitle = "";
-					}
-					ProcessInfo = new string[7] {MyProc.ProcessName.ToString() + MainWindowTitle, ProcPath, Priority, MyProc.Threads.Count.ToString(), CpuTime, MemoryUsage + " K", PeakMemory + " K"};
-					ListViewItem ProcItem = new ListViewItem(ProcessInfo);
-					ProcItem.Tag = MyProc;
-					lstProcesses.Items.Add(ProcItem);
-					i += 1;
-					if ((i % ProcStep) == 0)
-					{
-						SplashScreen.prgLoad.PerformStep();
-					}
+				}
+				catch (InvalidOperationException)
+				{
 				}
 			}
 			lstProcesses.EndUpdate();
@@ -966,14 +973,11 @@ namespace ALVORIA
 					LastSelectedIndex = Item.Index;
 					// CloseMainWindow asks politely first; Kill runs only if the process has not
 					// exited by the time HasExited is checked, which is immediately with no wait.
-					// A killed process is given up to a second to go, so the refresh below
-					// neither lists it nor reads it while it ends.
 					ProcList[Item.Index].CloseMainWindow();
 					//If process still isn't closed, kill it
 					if (ProcList[Item.Index].HasExited == false)
 					{
 						ProcList[Item.Index].Kill();
-						ProcList[Item.Index].WaitForExit(1000);
 					}
 					if (ProcList[Item.Index].HasExited == true)
 					{
