@@ -829,7 +829,6 @@ namespace ALVORIA
 			SplashScreen.lblLoadStatus.Refresh();
 			SplashScreen.prgLoad.PerformStep();
 			ProcList = Process.GetProcesses();
-			ArrayList ShownProcs = new ArrayList();
 			//Get progressbar step
 			ProcStep = ProcList.Length / 7;
 			//Run in a loop, going through all processes
@@ -869,7 +868,6 @@ namespace ALVORIA
 					ListViewItem ProcItem = new ListViewItem(ProcessInfo);
 					ProcItem.Tag = MyProc;
 					lstProcesses.Items.Add(ProcItem);
-					ShownProcs.Add(MyProc);
 					i += 1;
 					if ((i % ProcStep) == 0)
 					{
@@ -879,7 +877,7 @@ namespace ALVORIA
 			}
 			// ProcList is rebuilt from only the shown processes, so ProcList[n] matches list row
 			// n. Every handler that indexes ProcList by a ListView item index relies on this.
-			ProcList = (Process[])ShownProcs.ToArray(typeof(Process));
+			SortProcList();
 			SplashScreen.lblLoadStatus.Text = "Done";
 			SplashScreen.lblLoadStatus.Refresh();
 			SplashScreen.prgLoad.PerformStep();
