@@ -836,43 +836,50 @@ namespace ALVORIA
 			
 			foreach (Process MyProc in ProcList)
 			{
-				//If process is cool, display it
-				if (MyProc.ProcessName != "System" & MyProc.ProcessName != "Idle")
+				// A process that ends while it is read is left out, as in RefreshProc.
+				try
 				{
-					SplashScreen.lblLoadStatus.Text = "Loading process " + MyProc.ProcessName;
-					SplashScreen.lblLoadStatus.Refresh();
+					//If process is cool, display it
+					if (MyProc.ProcessName != "System" & MyProc.ProcessName != "Idle")
+					{
+						SplashScreen.lblLoadStatus.Text = "Loading process " + MyProc.ProcessName;
+						SplashScreen.lblLoadStatus.Refresh();
 
-					// The hours are the whole hours of the CPU time, so 2 h 30 min shows "2:30:00".
-					CpuTime = String.Format("{0}:{1}:{2}", Math.Floor(MyProc.TotalProcessorTime.TotalHours).ToString("##0"), MyProc.TotalProcessorTime.Minutes.ToString("00"), MyProc.TotalProcessorTime.Seconds.ToString("00"));
-					MemoryUsage = MyProc.WorkingSet / 1024;
-					PeakMemory = MyProc.PeakWorkingSet / 1024;
-					try
-					{
-						Priority = MyProc.PriorityClass.ToString();
+						// The hours are the whole hours of the CPU time, so 2 h 30 min shows "2:30:00".
+						CpuTime = String.Format("{0}:{1}:{2}", Math.Floor(MyProc.TotalProcessorTime.TotalHours).ToString("##0"), MyProc.TotalProcessorTime.Minutes.ToString("00"), MyProc.TotalProcessorTime.Seconds.ToString("00"));
+						MemoryUsage = MyProc.WorkingSet / 1024;
+						PeakMemory = MyProc.PeakWorkingSet / 1024;
+						try
+						{
+							Priority = MyProc.PriorityClass.ToString();
+						}
+						catch
+						{
+							Priority = "Unknown";
+						}
+						try
+						{
+							// MainModule is denied for protected or other-bitness processes, and
+							// "Unknown" is shown instead.
+							ProcPath = Process.GetProcessById(MyProc.Id).MainModule.FileName;
+						}
+						catch
+						{
+							ProcPath = "Unknown";
+						}
+						ProcessInfo = new string[7] {MyProc.ProcessName.ToString(), ProcPath, Priority, MyProc.Threads.Count.ToString(), CpuTime, MemoryUsage + " K", PeakMemory + " K"};
+						ListViewItem ProcItem = new ListViewItem(ProcessInfo);
+						ProcItem.Tag = MyProc;
+						lstProcesses.Items.Add(ProcItem);
+						i += 1;
+						if ((i % ProcStep) == 0)
+						{
+							SplashScreen.prgLoad.PerformStep();
+						}
 					}
-					catch
-					{
-						Priority = "Unknown";
-					}
-					try
-					{
-						// MainModule is denied for protected or other-bitness processes, and
-						// "Unknown" is shown instead.
-						ProcPath = Process.GetProcessById(MyProc.Id).MainModule.FileName;
-					}
-					catch
-					{
-						ProcPath = "Unknown";
-					}
-					ProcessInfo = new string[7] {MyProc.ProcessName.ToString(), ProcPath, Priority, MyProc.Threads.Count.ToString(), CpuTime, MemoryUsage + " K", PeakMemory + " K"};
-					ListViewItem ProcItem = new ListViewItem(ProcessInfo);
-					ProcItem.Tag = MyProc;
-					lstProcesses.Items.Add(ProcItem);
-					i += 1;
-					if ((i % ProcStep) == 0)
-					{
-						SplashScreen.prgLoad.PerformStep();
-					}
+				}
+				catch (InvalidOperationException)
+				{
 				}
 			}
 			// ProcList is rebuilt from only the shown processes, so ProcList[n] matches list row

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -13,15 +14,34 @@ namespace ALVORIA.Tests
 		public void LoadListsRunningProcessesAndSaysReady()
 		{
 			Process proc = Forms.Sleep("load-test");
-			frmProcesses main = Forms.Main();
+			// Short-lived processes come and go while the list is read, as on a busy desktop.
+			bool loaded = false;
+			Thread churn = new Thread(delegate ()
+			{
+				while (!loaded)
+				{
+					Process[] sleeps = new Process[6];
+					for (int n = 0; n < sleeps.Length; n++)
+						sleeps[n] = Process.Start(new ProcessStartInfo("sleep", "0.0" + (n + 1)) { UseShellExecute = false });
+					foreach (Process sleep in sleeps) sleep.WaitForExit();
+				}
+			});
+			churn.Start();
+			frmProcesses main = null;
 			try
 			{
+				main = Forms.Main();
+				loaded = true;
 				Assert.Equal("load-test", Forms.Row(main, "load-test").Text);
 				Assert.Equal("Ready", Forms.Get<StatusBar>(main, "statMain").Text);
+				Assert.True(Forms.Get<frmSplash>(main, "SplashScreen").IsDisposed);
+				Assert.Equal(Forms.Get<ListView>(main, "lstProcesses").Items.Count, Forms.Get<Process[]>(main, "ProcList").Length);
 			}
 			finally
 			{
-				main.Dispose();
+				loaded = true;
+				churn.Join();
+				if (main != null) main.Dispose();
 				Forms.End(proc);
 			}
 		}
