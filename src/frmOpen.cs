@@ -148,7 +148,10 @@ namespace ALVORIA
 					// open in their associated program.
 					Process.Start(txtPath.Text);
 				}
-				catch {}
+				catch
+				{
+					MessageBox.Show("The file could not be opened.", "File not opened", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				}
 			}
 			else
 			{

@@ -396,6 +396,7 @@ namespace ALVORIA
 							}
 						}
 				}
+				TXReader.Close();
 			}
 		}
 

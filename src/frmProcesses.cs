@@ -810,6 +810,7 @@ namespace ALVORIA
 					RunsAtStartup = true;
 					mnuStartup.Checked = true;
 				}
+				DalveNix.Close();
 			}
 		}
 		
@@ -976,17 +977,28 @@ namespace ALVORIA
 				if (Item.Selected)
 				{
 					LastSelectedIndex = Item.Index;
-					// CloseMainWindow asks politely first; Kill runs only if the process has not
-					// exited by the time HasExited is checked, which is immediately with no wait.
-					ProcList[Item.Index].CloseMainWindow();
-					//If process still isn't closed, kill it
-					if (ProcList[Item.Index].HasExited == false)
+					try
 					{
-						ProcList[Item.Index].Kill();
+						// CloseMainWindow asks politely first; Kill runs only if the process has not
+						// exited by the time HasExited is checked, which is immediately with no wait.
+						ProcList[Item.Index].CloseMainWindow();
+						//If process still isn't closed, kill it
+						if (ProcList[Item.Index].HasExited == false)
+						{
+							ProcList[Item.Index].Kill();
+						}
+						if (ProcList[Item.Index].HasExited == true)
+						{
+							statMain.Text = "Process closed successfully.";
+						}
 					}
-					if (ProcList[Item.Index].HasExited == true)
+					catch (InvalidOperationException)
 					{
-						statMain.Text = "Process closed successfully.";
+						// The process had already exited; the refresh below leaves it out.
+					}
+					catch (Win32Exception)
+					{
+						MessageBox.Show("Process could not be closed.", "Process not closed", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
 				}
 			}
@@ -1295,6 +1307,7 @@ namespace ALVORIA
 						}
 					}
 				}
+				MyXmlReader.Close();
 				if (!ProcDocumented)
 				{
 					lblDesc.Text = "";
@@ -1318,16 +1331,24 @@ namespace ALVORIA
 						lblDesc.Text = "No information is available.";
 					}
 				}
-				// StartTime and Responding can throw for processes that cannot be opened. There is
-				// no catch here, unlike the calls above.
-				lblStartTime.Text = "Start time: " + ProcList[lstProcesses.SelectedItems[0].Index].StartTime.ToString();
-				if (ProcList[lstProcesses.SelectedItems[0].Index].Responding)
+				// StartTime and Responding can throw for processes that cannot be opened. The catch
+				// clears both, like the calls above, so the previous process's values do not stay.
+				try
 				{
-					lblState.Text = "State: Responsive";
+					lblStartTime.Text = "Start time: " + ProcList[lstProcesses.SelectedItems[0].Index].StartTime.ToString();
+					if (ProcList[lstProcesses.SelectedItems[0].Index].Responding)
+					{
+						lblState.Text = "State: Responsive";
+					}
+					else
+					{
+						lblState.Text = "State: Not responding";
+					}
 				}
-				else
+				catch
 				{
-					lblState.Text = "State: Not responding";
+					lblStartTime.Text = "Start time: N/A";
+					lblState.Text = "State: N/A";
 				}
 			}
 		}
@@ -1372,7 +1393,11 @@ namespace ALVORIA
 		{
 			// The process name is escaped so spaces or symbols in it cannot break the query
 			// string.
-			Process.Start("http://www.google.com/search?sourceid=navclient&ie=UTF-8&rls=GGLD,GGLD:2003-52,GGLD:en&q=" + Uri.EscapeDataString(ProcList[lstProcesses.SelectedItems[0].Index].ProcessName));
+			// With no row selected, as after a right-click on the empty list, there is nothing to search.
+			if (lstProcesses.SelectedItems.Count > 0)
+			{
+				Process.Start("http://www.google.com/search?sourceid=navclient&ie=UTF-8&rls=GGLD,GGLD:2003-52,GGLD:en&q=" + Uri.EscapeDataString(ProcList[lstProcesses.SelectedItems[0].Index].ProcessName));
+			}
 		}
 
 		private void lstProcesses_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -1562,6 +1587,7 @@ namespace ALVORIA
 				link.IconLocation = Application.StartupPath + @"\App.ico";
 				link.Save();
 			}
+			DalveNix.Close();
 		}
 
 	}	

@@ -172,6 +172,7 @@ namespace ALVORIA.Tests
 		public void DeleteKeyEndsTheSelectedProcessAndSelectsTheRowAbove()
 		{
 			Process proc = Forms.Sleep("end-test");
+			Process gone = Forms.Sleep("gone-test");
 			frmProcesses main = Forms.Main();
 			try
 			{
@@ -182,11 +183,24 @@ namespace ALVORIA.Tests
 				Assert.True(proc.WaitForExit(5000));
 				Assert.Equal("Done", Forms.Get<StatusBar>(main, "statMain").Text);
 				Assert.Equal(Math.Max(index - 1, 0), list.SelectedIndices[0]);
+
+				// A process that exits while its row is still listed is left out by the refresh.
+				gone.Kill();
+				gone.WaitForExit();
+				list.SelectedItems.Clear();
+				Forms.Select(main, "gone-test");
+				using (MessageBoxes boxes = new MessageBoxes())
+				{
+					Forms.Call(main, "lstProcesses_KeyDown", list, new KeyEventArgs(Keys.Delete));
+					Assert.Empty(boxes.Captions);
+				}
+				Assert.Null(Forms.Row(main, "gone-test"));
 			}
 			finally
 			{
 				main.Dispose();
 				Forms.End(proc);
+				Forms.End(gone);
 			}
 		}
 
@@ -218,6 +232,21 @@ namespace ALVORIA.Tests
 			{
 				main.Dispose();
 				Forms.End(proc);
+			}
+		}
+
+		[Fact]
+		public void SearchWithNoRowSelectedDoesNothing()
+		{
+			frmProcesses main = Forms.Main();
+			try
+			{
+				Assert.Empty(Forms.Get<ListView>(main, "lstProcesses").SelectedItems);
+				Forms.Call(main, "mnuGoogle_Click");
+			}
+			finally
+			{
+				main.Dispose();
 			}
 		}
 
