@@ -132,7 +132,7 @@ namespace ALVORIA
 		{
 			if (openProc.ShowDialog() == DialogResult.OK)
 			{
-				txtPath.Text = openProc.FileName.ToString();
+				txtPath.Text = openProc.FileName;
 			}
 		}
 

@@ -308,10 +308,10 @@ namespace ALVORIA
 			doc.Load(Application.StartupPath + "\\ProcessDB.xml");
 			// Every Name element in the document becomes a list item, in document order. InnerXml
 			// keeps escaping, matching the ReadInnerXml comparison made on selection.
-			XmlNodeList xml = doc.GetElementsByTagName("Name");
-			for (int i = 0; i < xml.Count; i++)
+			XmlNodeList NameNodes = doc.GetElementsByTagName("Name");
+			for (int i = 0; i < NameNodes.Count; i++)
 			{
-				lstProc.Items.Add(xml[i].InnerXml);
+				lstProc.Items.Add(NameNodes[i].InnerXml);
 			}
 		}
 

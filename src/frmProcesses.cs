@@ -818,8 +818,8 @@ namespace ALVORIA
 		{
 			// Clearing first keeps the single icon at index 0, which pnlInfo_Paint draws.
 			imgIcon.Images.Clear();
-			FileIcon Icon = new FileIcon(FileName);
-			imgIcon.Images.Add(Icon.ShellIcon);
+			FileIcon ProcIcon = new FileIcon(FileName);
+			imgIcon.Images.Add(ProcIcon.ShellIcon);
 			pnlInfo.Invalidate();
 		}
 		
@@ -868,7 +868,7 @@ namespace ALVORIA
 						{
 							ProcPath = "Unknown";
 						}
-						ProcessInfo = new string[7] {MyProc.ProcessName.ToString(), ProcPath, Priority, MyProc.Threads.Count.ToString(), CpuTime, MemoryUsage + " K", PeakMemory + " K"};
+						ProcessInfo = new string[7] {MyProc.ProcessName, ProcPath, Priority, MyProc.Threads.Count.ToString(), CpuTime, MemoryUsage + " K", PeakMemory + " K"};
 						ListViewItem ProcItem = new ListViewItem(ProcessInfo);
 						ProcItem.Tag = MyProc;
 						lstProcesses.Items.Add(ProcItem);
@@ -944,7 +944,7 @@ namespace ALVORIA
 						{
 							MainWindowTitle = "";
 						}
-						ProcessInfo = new string[7] {MyProc.ProcessName.ToString() + MainWindowTitle, ProcPath, Priority, MyProc.Threads.Count.ToString(), CpuTime, MemoryUsage + " K", PeakMemory + " K"};
+						ProcessInfo = new string[7] {MyProc.ProcessName + MainWindowTitle, ProcPath, Priority, MyProc.Threads.Count.ToString(), CpuTime, MemoryUsage + " K", PeakMemory + " K"};
 						ListViewItem ProcItem = new ListViewItem(ProcessInfo);
 						ProcItem.Tag = MyProc;
 						lstProcesses.Items.Add(ProcItem);
@@ -1203,7 +1203,7 @@ namespace ALVORIA
 				{
 					// MainModule throws for processes the current user cannot open. The catch
 					// clears the icon so the panel does not keep the previous process's picture.
-					GetIcon(ProcList[lstProcesses.SelectedItems[0].Index].MainModule.FileName.ToString());
+					GetIcon(ProcList[lstProcesses.SelectedItems[0].Index].MainModule.FileName);
 				}
 				catch
 				{
@@ -1314,17 +1314,17 @@ namespace ALVORIA
 					lnkSuggest.Enabled = true;
 					try
 					{
-						FileVersionInfo FileInfo = FileVersionInfo.GetVersionInfo(ProcList[lstProcesses.SelectedItems[0].Index].MainModule.FileName.ToString());
-						DetailFileInfo.CFileInfo Info1;
-						Info1 = new DetailFileInfo.CFileInfo(ProcList[lstProcesses.SelectedItems[0].Index].MainModule.FileName.ToString());
+						FileVersionInfo VersionInfo = FileVersionInfo.GetVersionInfo(ProcList[lstProcesses.SelectedItems[0].Index].MainModule.FileName);
+						DetailFileInfo.CFileInfo FileDetails;
+						FileDetails = new DetailFileInfo.CFileInfo(ProcList[lstProcesses.SelectedItems[0].Index].MainModule.FileName);
 						
-						lblDesc.Text += "File Type: " + Info1.FileType + "\r\n";
-						lblDesc.Text += "File Size: " + (Info1.FileSize / 1024) + " KB" + "\r\n";
-						lblDesc.Text += "File Version: " + FileInfo.FileVersion + "\r\n";
-						lblDesc.Text += "Author: " + FileInfo.CompanyName + "\r\n";
-						lblDesc.Text += "Description: " + FileInfo.FileDescription + "\r\n";
-						lblDesc.Text += "Product name: " + FileInfo.ProductName + "\r\n";
-						lblDesc.Text += "Copyright: " + FileInfo.LegalCopyright + "\r\n";
+						lblDesc.Text += "File Type: " + FileDetails.FileType + "\r\n";
+						lblDesc.Text += "File Size: " + (FileDetails.FileSize / 1024) + " KB" + "\r\n";
+						lblDesc.Text += "File Version: " + VersionInfo.FileVersion + "\r\n";
+						lblDesc.Text += "Author: " + VersionInfo.CompanyName + "\r\n";
+						lblDesc.Text += "Description: " + VersionInfo.FileDescription + "\r\n";
+						lblDesc.Text += "Product name: " + VersionInfo.ProductName + "\r\n";
+						lblDesc.Text += "Copyright: " + VersionInfo.LegalCopyright + "\r\n";
 					}
 					catch
 					{
@@ -1425,10 +1425,10 @@ namespace ALVORIA
 		{
 			try
 			{
-				DetailFileInfo.CFileInfo Info1;
-				Info1 = new DetailFileInfo.CFileInfo(ProcList[lstProcesses.SelectedItems[0].Index].MainModule.FileName.ToString());
+				DetailFileInfo.CFileInfo FileDetails;
+				FileDetails = new DetailFileInfo.CFileInfo(ProcList[lstProcesses.SelectedItems[0].Index].MainModule.FileName);
 			
-				Process.Start(Info1.FullDirName.ToString());
+				Process.Start(FileDetails.FullDirName);
 			}
 			catch
 			{
